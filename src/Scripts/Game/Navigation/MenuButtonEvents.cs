@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MenuButtonEvents : MonoBehaviour
+{
+    public void LevelButtonEvent(string levelName)
+    {
+        Application.LoadLevel(levelName);
+    }
+}

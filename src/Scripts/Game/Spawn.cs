@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Spawn : MonoBehaviour
+{
+    public List<Transform> SpawnPoints;
+
+    public Transform GetRandoMSpawn()
+    {
+        return SpawnPoints[Random.Range(0, SpawnPoints.Count)];
+    }
+}
