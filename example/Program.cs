@@ -42,8 +42,7 @@ Console.WriteLine($"Chose heavy, player drives: {Object.FindObjectOfType<TankCon
 Console.WriteLine($"Random pickup: {Object.FindObjectOfType<PickUpManager>().GetRandomPickup().gameObject.name}");
 foreach (var enemy in Object.FindObjectsOfType<EnemyAI>())
 {
-    game.DecreaseEnemiesCount(enemy);
-    Object.Destroy(enemy.gameObject);
+    Scenes.Kill(game, enemy);
     Console.WriteLine($"Enemy destroyed: {game.enemyCounterText.text} left");
 }
 Scenes.Run(3);
@@ -64,14 +63,12 @@ foreach (var enemy in game.enemyList)
 Object.FindObjectOfType<TankController>().Health = 40;
 foreach (var enemy in game.enemyList.ToList())
 {
-    game.DecreaseEnemiesCount(enemy);
-    Object.Destroy(enemy.gameObject);
+    Scenes.Kill(game, enemy);
 }
 Console.WriteLine(game.SurvivalWaveText.text);
 Scenes.Run(7);
 Console.WriteLine($"Player health: {Object.FindObjectOfType<TankController>().Health}; wave 2 enemies: {game.enemyList.Count}");
-game.DecreaseEnemiesCount(game.enemyList[0]);
-Object.Destroy(game.enemyList[0].gameObject);
+Scenes.Kill(game, game.enemyList[0]);
 game.SetGameOver(false, 0);
 Scenes.Run(3);
 Console.WriteLine($"{game.SurvivalStatsText.text} / {game.SurvivalStatsRecord.text}");

@@ -19,6 +19,13 @@ public static class Scenes
         }
     }
 
+    // what a destroyed enemy does; shots and damage are not in the game's code
+    public static void Kill(Gameplay game, EnemyAI enemy)
+    {
+        game.DecreaseEnemiesCount(enemy);
+        UnityEngine.Object.Destroy(enemy.gameObject);
+    }
+
     public static LevelsPanel Menu()
     {
         Application.LoadLevel("menu");

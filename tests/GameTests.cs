@@ -22,12 +22,6 @@ public class GameTests
         return game;
     }
 
-    static void Kill(Gameplay game, EnemyAI enemy)
-    {
-        game.DecreaseEnemiesCount(enemy);
-        Object.Destroy(enemy.gameObject);
-    }
-
     static bool Shown(CanvasGroup panel) => panel.GetComponent<Animation>().IsPlaying("show_panel");
 
     static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
@@ -94,10 +88,10 @@ public class GameTests
 
         PlayerPrefs.DeleteKey("level1");
         var enemies = Object.FindObjectsOfType<EnemyAI>();
-        Kill(game, enemies[0]);
-        Kill(game, enemies[1]);
+        Scenes.Kill(game, enemies[0]);
+        Scenes.Kill(game, enemies[1]);
         Assert.False(game.isEnded());
-        Kill(game, enemies[2]);
+        Scenes.Kill(game, enemies[2]);
         Assert.Equal("0", game.enemyCounterText.text);
         Scenes.Run(3);
         Assert.True(Shown(game.winPanel));
@@ -175,7 +169,7 @@ public class GameTests
         Assert.Same(player, enemy.Target);
 
         player.Health = 10;
-        Kill(game, enemy);
+        Scenes.Kill(game, enemy);
         Assert.True(game.survivalWaveCompletedPanel.gameObject.activeSelf);
         Assert.Equal("Wave 1 <color=orange>Completed</color>", game.SurvivalWaveText.text);
         Scenes.Run(2.5f);
@@ -191,7 +185,7 @@ public class GameTests
     {
         var game = Started("survival", Gameplay.GameTyoe.Survival);
         Scenes.Run(4.5f);
-        Kill(game, game.enemyList[0]);
+        Scenes.Kill(game, game.enemyList[0]);
         game.SetGameOver(false, 0);
         Scenes.Run(3);
         Assert.True(game.SurvivalStartGroup.activeSelf);
