@@ -68,6 +68,7 @@ public class GameTests
         Scenes.Menu();
         Host.Frame(0.1f);
         Assert.Equal("Ice World", Find<LevelManager>().GetSelectedWorld().Name);
+        Assert.True(Find<LevelManager>().Levels[2].isUnlocked);
         Assert.Equal(new[] { true, false }, Buttons().Select(b => b.IsUnlocked));
         Assert.Equal(Color.green, Buttons()[0].LevelText.color);
     }

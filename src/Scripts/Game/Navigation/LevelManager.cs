@@ -78,6 +78,7 @@ public class LevelManager : MonoBehaviour
             bool pass = true;
             foreach (Level l in Levels)
             {
+                l.isUnlocked = IsLevelCompleted(l);
                 if (l.isUnlocked == false && l.World.Name == world.Name)
                 {
                     pass = false;
