@@ -113,9 +113,9 @@ public class LevelManager : MonoBehaviour
         }
     }
 
-    public bool IsLevelCompleted(Level spript)
+    public bool IsLevelCompleted(Level level)
     {
-        return PlayerPrefs.HasKey(spript.LevelId) || (spript.LevelId == "level1" && spript.World.Name == "City") || (spript.LevelId == "w2level1" && spript.World.Name == "Ice World" && Worlds.First().isCompleted) || (spript.LevelId == "w3level1" && spript.World.Name == "Desert" && Worlds[1].isCompleted) || (spript.LevelId == "w4level1" && spript.World.Name == "Swamping Land" && Worlds[2].isCompleted);
+        return PlayerPrefs.HasKey(level.LevelId) || (level.LevelId == "level1" && level.World.Name == "City") || (level.LevelId == "w2level1" && level.World.Name == "Ice World" && Worlds.First().isCompleted) || (level.LevelId == "w3level1" && level.World.Name == "Desert" && Worlds[1].isCompleted) || (level.LevelId == "w4level1" && level.World.Name == "Swamping Land" && Worlds[2].isCompleted);
     }
 
     private World SelectedWorld;

@@ -4,21 +4,21 @@ using UnityEngine.UI;
 
 public class LevelsPanel : MonoBehaviour
 {
-    private LevelManager _leveManager;
+    private LevelManager _levelManager;
     public Text WorldTextName;
     public LevelButton ButtonReference;
     public RectTransform ScrollView;
 
     void Awake()
     {
-        _leveManager = FindObjectOfType(typeof(LevelManager)) as LevelManager;
+        _levelManager = FindObjectOfType(typeof(LevelManager)) as LevelManager;
     }
 
     private List<LevelButton> LevelsButtons = new List<LevelButton>();
 
     void Start()
     {
-        _leveManager.SelectWorld(_leveManager.GetNotReachedWorld());
+        _levelManager.SelectWorld(_levelManager.GetNotReachedWorld());
 
         OnLevelSelected(false);
     }
@@ -30,7 +30,7 @@ public class LevelsPanel : MonoBehaviour
             return;
         }
 
-        var world = _leveManager.GetSelectedWorld();
+        var world = _levelManager.GetSelectedWorld();
 
         foreach (var item in LevelsButtons)
         {
@@ -40,7 +40,7 @@ public class LevelsPanel : MonoBehaviour
 
         LevelsButtons.Clear();
 
-        var levels = _leveManager.Levels;
+        var levels = _levelManager.Levels;
         foreach (var level in levels)
         {
             if (level.World != world)
@@ -56,7 +56,7 @@ public class LevelsPanel : MonoBehaviour
             var levelButton = instance.gameObject.GetComponent<LevelButton>();
             levelButton.World = world;
             levelButton.Level = level;
-            bool isLocked = _leveManager.IsLevelCompleted(level);
+            bool isLocked = _levelManager.IsLevelCompleted(level);
             levelButton.IsUnlocked = isLocked;
             levelButton.MarkAsLastLevel = level.MarkAsLastLevel;
 
@@ -66,7 +66,7 @@ public class LevelsPanel : MonoBehaviour
 
     public void OnNextWorkChange()
     {
-        _leveManager.SelectNextWorld();
+        _levelManager.SelectNextWorld();
         OnLevelSelected();
     }
 
@@ -74,9 +74,9 @@ public class LevelsPanel : MonoBehaviour
     {
         GenerateLevels();
 
-        var world = _leveManager.GetSelectedWorld();
+        var world = _levelManager.GetSelectedWorld();
 
-        WorldTextName.text = I2.Loc.ScriptLocalization.Get("Description" + _leveManager.GetSelectedWorld().Name);
+        WorldTextName.text = I2.Loc.ScriptLocalization.Get("Description" + _levelManager.GetSelectedWorld().Name);
         WorldTextName.color = world.LevelColor;
 
         if (world.MenuSceneGameObjectName == string.Empty)
@@ -84,7 +84,7 @@ public class LevelsPanel : MonoBehaviour
             return;
         }
 
-        foreach (World w in _leveManager.Worlds)
+        foreach (World w in _levelManager.Worlds)
         {
             GameObject obj = GameObject.Find(w.MenuSceneGameObjectName);
 
@@ -109,7 +109,7 @@ public class LevelsPanel : MonoBehaviour
 
     public void OnPrevWorkChange()
     {
-        _leveManager.SelectPrevWorld();
+        _levelManager.SelectPrevWorld();
         OnLevelSelected();
     }
 }
