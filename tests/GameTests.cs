@@ -211,7 +211,7 @@ public class GameTests
         Assert.True(shop.itemIsDefault("light"));
         Assert.False(shop.itemIsDefault("heavy"));
         Assert.False(heavy.HaveThisItem());
-        heavy.UlockItem();
+        heavy.UnlockItem();
         Assert.True(heavy.HaveThisItem());
         heavy.DestroySaveThisItem();
         Assert.False(heavy.HaveThisItem());

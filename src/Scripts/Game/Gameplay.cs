@@ -79,7 +79,7 @@ public class Gameplay : MonoBehaviour
 
         PlayerPrefs.SetInt(Application.loadedLevelName, 1);
  
-		InterateGame(null);
+		IterateGame(null);
 
         if (GameType == GameTyoe.Survival)
         {
@@ -175,7 +175,7 @@ public class Gameplay : MonoBehaviour
 
 	public List<GameObject> enemyListReference;
 
-    private void InterateGame(EnemyAI enemy)
+    private void IterateGame(EnemyAI enemy)
     {
         switch (GameType)
         {
@@ -202,7 +202,7 @@ public class Gameplay : MonoBehaviour
         for (int i = 0; i < Wave; i++)
         {
             var prefab = enemyListReference[Random.Range(0, Mathf.Clamp(Wave-1,0,enemyListReference.Count))] as GameObject;
-            var target = _spawn.GetRandoMSpawn();
+            var target = _spawn.GetRandomSpawn();
 
             if (prefab != null)
             {
@@ -398,7 +398,7 @@ public class Gameplay : MonoBehaviour
             case GameTyoe.Survival:
                 enemiesLeft++;
                 enemyCounterText.text = enemiesLeft.ToString();
-                InterateGame(enemy);
+                IterateGame(enemy);
                 break;
 
             case GameTyoe.Single:

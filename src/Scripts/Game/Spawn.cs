@@ -5,7 +5,7 @@ public class Spawn : MonoBehaviour
 {
     public List<Transform> SpawnPoints;
 
-    public Transform GetRandoMSpawn()
+    public Transform GetRandomSpawn()
     {
         return SpawnPoints[Random.Range(0, SpawnPoints.Count)];
     }

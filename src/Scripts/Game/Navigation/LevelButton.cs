@@ -56,7 +56,7 @@ public class LevelButton : MonoBehaviour
         set
         {
             isUnlocked = value;
-            UdpateButton();
+            UpdateButton();
         }
     }
 
@@ -85,7 +85,7 @@ public class LevelButton : MonoBehaviour
 
     }
 
-    public void UdpateButton()
+    public void UpdateButton()
     {
         Button button = GetComponent<Button>();
         button.interactable = IsUnlocked;

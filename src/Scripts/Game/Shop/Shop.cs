@@ -31,7 +31,7 @@ public class ShopItemReference
         return false;
     }
 
-    public void UlockItem()
+    public void UnlockItem()
     {
         ObscuredPrefs.SetInt("item_" + Id, 1);
     }
