@@ -201,7 +201,7 @@ public class Gameplay : MonoBehaviour
     {
         for (int i = 0; i < Wave; i++)
         {
-            var prefab = enemyListReference[Random.Range(0, Mathf.Clamp(Wave-1,0,enemyListReference.Count))] as GameObject;
+            var prefab = enemyListReference[Random.Range(0, Mathf.Clamp(Wave-1,0,enemyListReference.Count))];
             var target = _spawn.GetRandomSpawn();
 
             if (prefab != null)
@@ -221,7 +221,7 @@ public class Gameplay : MonoBehaviour
 	public void OnPauseClick() {
 		if(currentGameState == GameState.GameOver)
 			return;
-		SetPaused(currentGameState == GameState.Playing?true:false);
+		SetPaused(currentGameState == GameState.Playing);
 	}
   
 	private void StartGame() {

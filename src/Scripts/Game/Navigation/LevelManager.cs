@@ -137,8 +137,7 @@ public class LevelManager : MonoBehaviour
             }
         }
 
-        World reached = notReached ?? Worlds.Last();
-        return reached;
+        return notReached ?? Worlds.Last();
     }
 
     public void SelectPrevWorld()

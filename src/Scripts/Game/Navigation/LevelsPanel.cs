@@ -56,8 +56,7 @@ public class LevelsPanel : MonoBehaviour
             var levelButton = instance.gameObject.GetComponent<LevelButton>();
             levelButton.World = world;
             levelButton.Level = level;
-            bool isLocked = _levelManager.IsLevelCompleted(level);
-            levelButton.IsUnlocked = isLocked;
+            levelButton.IsUnlocked = _levelManager.IsLevelCompleted(level);
             levelButton.MarkAsLastLevel = level.MarkAsLastLevel;
 
             LevelsButtons.Add(levelButton);

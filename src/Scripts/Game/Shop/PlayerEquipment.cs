@@ -121,7 +121,7 @@ public class PlayerEquipment : MonoBehaviour
             throw new System.NullReferenceException("tank is null " + DefaultTank);
         }
 
-        GameObject TankObj = Instantiate(tank.Prefab.gameObject, player.transform.position, player.transform.rotation) as GameObject;
+        Instantiate(tank.Prefab.gameObject, player.transform.position, player.transform.rotation);
         Destroy(player.gameObject);
     }
 
