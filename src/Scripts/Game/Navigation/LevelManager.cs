@@ -70,7 +70,6 @@ public class LevelManager : MonoBehaviour
         {
             Level level = Levels[i];
             level.levelNumber = i + 1;
-            level.isUnlocked = IsLevelCompleted(level);
         }
 
         foreach (World world in Worlds)
